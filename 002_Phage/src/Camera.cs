@@ -3,7 +3,7 @@ using System;
 
 using ZallelinMath = Zallelin.Effect.Conway.ZallelinMath;
 using Scalar = Zallelin.Effect.Conway.Scalar;
-namespace Zallelin.Demo.Phage {
+namespace Zallelin.Tool.DemoEngine {
 	public class Camera {
 		public Vector3 Pos, At, Up, Rot;
 		

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Zallelin.Language;
 using Zallelin.Tool.DemoEngine;
 using SlimDX;
 
@@ -13,13 +12,6 @@ using Zallelin.Effect.Conway;
 
 using ZallelinMath = Zallelin.Effect.Conway.ZallelinMath;
 using Scalar = Zallelin.Effect.Conway.Scalar;
-using Variable = Zallelin.Tool.DemoEngine.Variable;
-using Zallelin.Tool.DemoEngine.SampleTypes;
-using Zallelin.Protocol.Avatar;
-using Zallelin.Tool.DemoEngine.Evaluables;
-using Eval = Zallelin.Effect.Conway.Eval;
-using Evaluable = Zallelin.Effect.Conway.Evaluable;
-using BitmapP = Zallelin.Effect.Conway.BitmapP;
 
 namespace Zallelin.Demo.Phage {
 	static class Program {

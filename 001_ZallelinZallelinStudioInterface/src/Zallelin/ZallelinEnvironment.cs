@@ -9,7 +9,7 @@ namespace Zallelin
 		{
 			var path = AppDomain.CurrentDomain.BaseDirectory;
 			var needle = @"Zallelin.Demo";
-			var demoIdx = path.IndexOf(@"\" + needle + @"\", StringComparison.InvariantCultureIgnoreCase);
+			var demoIdx = path.IndexOf(Path.DirectorySeparatorChar + needle + Path.DirectorySeparatorChar, StringComparison.InvariantCultureIgnoreCase);
 			if (demoIdx == -1)
 			{
 				throw new DirectoryNotFoundException();

@@ -9,7 +9,6 @@ using Zallelin.Loader.Px;
 using Zallelin.Models;
 using Zallelin.Models.PhageBricks;
 using Zallelin.Tool.DemoEngine;
-using Zallelin.Tool.DemoEngine.ShaderCommands;
 using SlimDX;
 using SlimDX.Direct3D9;
 using SlimDX.Windows;

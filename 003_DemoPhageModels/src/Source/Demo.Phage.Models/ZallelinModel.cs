@@ -27,7 +27,7 @@ namespace Zallelin.Models
             VertexBuffer.Unlock();
         }
 
-        public virtual void DrawPrimitivesFromVertexBuffer(Device device, short streamID)
+        public virtual void DrawPrimitivesFromVertexBuffer(Device device, short streamID = 0)
         {
             DrawPrimitivesFromVertexBuffer(device, streamID, 0, Vertices.Length);
         }

@@ -1,0 +1,7 @@
+namespace Zallelin.Effect.Conway
+{
+	public struct Cell
+	{
+		public int Alive;
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Zallelin.Tool.DemoEngine
+{
+    public class ZallelinRenderForm : Form
+    {
+    }
+}
