@@ -1,4 +1,4 @@
-// Stand-in for SlimDX's DataStream (SlimDX cannot be had here): writes structs' bytes into a locked buffer.
+// Stand-in for SlimDX's DataStream (SlimDX cannot be had here): writes and reads structs' bytes in a locked buffer.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -37,6 +37,29 @@ namespace SlimDX
 			{
 				handle.Free();
 			}
+		}
+
+		public T[] ReadRange<T>(int count) where T : struct
+		{
+			int size = Marshal.SizeOf(typeof(T));
+			if (position + size * count > end)
+			{
+				throw new EndOfStreamException();
+			}
+			var data = new T[count];
+			var handle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+			try
+			{
+				for (int i = 0; i < count; i++, position += size)
+				{
+					data[i] = (T)Marshal.PtrToStructure(handle.AddrOfPinnedObject() + position, typeof(T));
+				}
+			}
+			finally
+			{
+				handle.Free();
+			}
+			return data;
 		}
 
 		public void Dispose()

@@ -1,5 +1,5 @@
 // Stand-in for SlimDX.Direct3D9 (SlimDX and Direct3D 9 cannot be had here): a device that draws nothing
-// and counts the primitives drawn and the frames presented, textures that keep their texels,
+// and counts the primitives drawn, the frames presented and the vertex declarations not yet released, textures that keep their texels,
 // and a shader compile step that translates nothing but refuses a source without its entry point.
 using System;
 using System.Drawing;
@@ -66,6 +66,7 @@ namespace SlimDX.Direct3D9
 
 		public int PrimitivesDrawn { get; private set; }
 		public int FramesPresented { get; private set; }
+		public int LiveVertexDeclarations { get; internal set; }
 
 		public VertexFormat VertexFormat { get; set; }
 		public VertexDeclaration VertexDeclaration { get; set; }
@@ -221,10 +222,19 @@ namespace SlimDX.Direct3D9
 		}
 	}
 
-	public class VertexDeclaration
+	public class VertexDeclaration : IDisposable
 	{
+		private readonly Device device;
+
 		public VertexDeclaration(Device device, VertexElement[] elements)
 		{
+			this.device = device;
+			device.LiveVertexDeclarations++;
+		}
+
+		public void Dispose()
+		{
+			device.LiveVertexDeclarations--;
 		}
 	}
 

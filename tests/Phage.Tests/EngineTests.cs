@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SlimDX;
 using SlimDX.Direct3D9;
 using Xunit;
@@ -70,6 +71,9 @@ namespace Phage.Tests
 				sphere.DrawPrimitivesFromVertexBuffer(device, 0);
 
 				Assert.Equal(63 * 63 * 12 + 200 * 8 * 12 + 5000 + 10000 + 1, device.PrimitivesDrawn);
+				Assert.Equal(0, device.LiveVertexDeclarations);
+				var sphereData = sphere.VertexBuffer.Lock(0, 3 * 24, LockFlags.None).ReadRange<int>(3 * 6);
+				Assert.Equal(Enumerable.Repeat(Color.Black.ToArgb(), 3), new[] { sphereData[5], sphereData[11], sphereData[17] });
 				Assert.All(particles.Vertices, v => Assert.Equal(v.Pos0, v.Pos1));
 			}
 		}
@@ -99,6 +103,11 @@ namespace Phage.Tests
 
 			Assert.Equal(new[] { new Vector3(-1, -1, -3), new Vector3(0, -1, -3), new Vector3(-1, 0, -3), new Vector3(0, 0, -3) },
 				info.ParticlesList.Select(p => p.Destination));
+
+			var particle = info.ParticlesList[0];
+			typeof(Particle).GetMethod("SetNewDestination", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(particle, null);
+			Assert.Equal(new Vector3(-1, -1, -3), particle.StartPos);
+			Assert.Equal(new Vector3(-1.25f, -1, -.2f), particle.Destination);
 		}
 
 		[Fact]

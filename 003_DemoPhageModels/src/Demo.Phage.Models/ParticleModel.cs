@@ -103,8 +103,11 @@ namespace Zallelin.Models
             device.SetStreamSource(streamID, VertexBuffer, 0, sizeOfMyVertex);
             device.VertexFormat = new ParticleVertex().CreateVertexFormat();
 
-            device.VertexDeclaration = new ParticleVertex().CreateVertexDeclaration(device, streamID);
-            device.DrawPrimitives(PrimitiveType.PointList, vertexIndex, vertexCount);
+            using (var declaration = new ParticleVertex().CreateVertexDeclaration(device, streamID))
+            {
+                device.VertexDeclaration = declaration;
+                device.DrawPrimitives(PrimitiveType.PointList, vertexIndex, vertexCount);
+            }
         }
     }
 }

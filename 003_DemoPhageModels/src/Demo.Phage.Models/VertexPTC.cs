@@ -12,7 +12,7 @@ namespace Zallelin.Models
         public Vector3 P;
         
         public Vector2 T;
-        public Color C;
+        public int C;
 
         #region IVertex Members
 

@@ -32,7 +32,7 @@ namespace Zallelin.Models
             verts[0] = new VertexPTC()
             {
                 P = Vector3.UnitZ,
-                C = c
+                C = c.ToArgb()
             };
 
             for (int i = 1; i < 4; i++)
@@ -43,7 +43,7 @@ namespace Zallelin.Models
                 temp.Y = (float)(Math.Sin(lat) * Math.Cos(node_angle));
                 temp.Z = (float)Math.Sin(node_angle);
                 verts[i].P = temp;
-                verts[i].C = c;
+                verts[i].C = c.ToArgb();
                 lat = lat + longitude;
             }
 
@@ -70,16 +70,22 @@ namespace Zallelin.Models
         {
             device.SetStreamSource(streamID, VertexBuffer, 0, Marshal.SizeOf(typeof(VertexPTC)));
             device.VertexFormat = new VertexPTC().CreateVertexFormat();
-            device.VertexDeclaration = new VertexPTC().CreateVertexDeclaration(device, streamID);
-            device.DrawPrimitives(PrimitiveType.TriangleList, 0, Vertices.Length / 3);
+            using (var declaration = new VertexPTC().CreateVertexDeclaration(device, streamID))
+            {
+                device.VertexDeclaration = declaration;
+                device.DrawPrimitives(PrimitiveType.TriangleList, 0, Vertices.Length / 3);
+            }
         }
 
         public void DrawPrimitivesFromVertexBuffer(Device device, short streamID, int vertexIndex, int vertexCount)
         {
             device.SetStreamSource(streamID, VertexBuffer, 0, Marshal.SizeOf(typeof(VertexPTC)));
             device.VertexFormat = new VertexPTC().CreateVertexFormat();
-            device.VertexDeclaration = new VertexPTC().CreateVertexDeclaration(device, streamID);
-            device.DrawPrimitives(PrimitiveType.TriangleList, vertexIndex, vertexCount / 3);
+            using (var declaration = new VertexPTC().CreateVertexDeclaration(device, streamID))
+            {
+                device.VertexDeclaration = declaration;
+                device.DrawPrimitives(PrimitiveType.TriangleList, vertexIndex, vertexCount / 3);
+            }
         }
     }
 }

@@ -40,8 +40,11 @@ namespace Zallelin.Models
         {
             device.SetStreamSource(streamID, VertexBuffer, 0, Marshal.SizeOf(typeof(ParticleVertex)));
             device.VertexFormat = new ParticleVertex().CreateVertexFormat();
-            device.VertexDeclaration = new ParticleVertex().CreateVertexDeclaration(device, streamID);
-            device.DrawPrimitives(PrimitiveType.PointList, vertexIndex, vertexCount);
+            using (var declaration = new ParticleVertex().CreateVertexDeclaration(device, streamID))
+            {
+                device.VertexDeclaration = declaration;
+                device.DrawPrimitives(PrimitiveType.PointList, vertexIndex, vertexCount);
+            }
         }
     }
 }

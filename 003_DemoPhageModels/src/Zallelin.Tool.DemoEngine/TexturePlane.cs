@@ -20,7 +20,7 @@ namespace Zallelin.Tool.DemoEngine
             {
                 vertices[i].P = new Vector3(x + texCoords[i].X * width, y + (1 - texCoords[i].Y) * height, 0);
                 vertices[i].T = texCoords[i];
-                vertices[i].C = Color.White;
+                vertices[i].C = Color.White.ToArgb();
             }
         }
 

@@ -70,7 +70,7 @@ namespace Zallelin.Models
 
         internal void SetNewDestination()
         {
-            _dest = _pos;
+            _pos = _dest;
             if (_pos.X < 0)
             {
                 _dest.X = -1.0f + _pos.X / 4.0f;

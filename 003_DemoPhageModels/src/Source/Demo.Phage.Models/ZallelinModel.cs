@@ -40,8 +40,11 @@ namespace Zallelin.Models
             device.SetStreamSource(streamID, VertexBuffer, 0, sizeOfMyVertex);
             device.VertexFormat = new TVertex().CreateVertexFormat();
 
-            device.VertexDeclaration = new TVertex().CreateVertexDeclaration(device, streamID);
-            device.DrawPrimitives(PrimitiveType.TriangleList, vertexIndex, vertexCount / 3);
+            using (var declaration = new TVertex().CreateVertexDeclaration(device, streamID))
+            {
+                device.VertexDeclaration = declaration;
+                device.DrawPrimitives(PrimitiveType.TriangleList, vertexIndex, vertexCount / 3);
+            }
         }
 
         protected void DrawPointListFromVertexBuffer(Device device, short streamID, int vertexIndex, int vertexCount)
@@ -50,8 +53,11 @@ namespace Zallelin.Models
 
             device.SetStreamSource(streamID, VertexBuffer, 0, sizeOfMyVertex);
             device.VertexFormat = new TVertex().CreateVertexFormat();
-            device.VertexDeclaration = new TVertex().CreateVertexDeclaration(device, streamID);
-            device.DrawPrimitives(PrimitiveType.PointList, vertexIndex, vertexCount);
+            using (var declaration = new TVertex().CreateVertexDeclaration(device, streamID))
+            {
+                device.VertexDeclaration = declaration;
+                device.DrawPrimitives(PrimitiveType.PointList, vertexIndex, vertexCount);
+            }
         }
     }
 }
