@@ -1,6 +1,6 @@
 // Stand-in for SlimDX.Direct3D9 (SlimDX and Direct3D 9 cannot be had here): a device that draws nothing
-// and counts the primitives drawn, the frames presented and the vertex declarations not yet released, textures that keep their texels,
-// and a shader compile step that translates nothing but refuses a source without its entry point.
+// and counts the primitives drawn, the frames presented and the vertex declarations not yet released,
+// textures that keep their texels, and a shader compile step that translates nothing but refuses a source without its entry point.
 using System;
 using System.Drawing;
 using System.IO;
