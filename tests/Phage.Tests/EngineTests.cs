@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using SlimDX;
 using SlimDX.Direct3D9;
+using SlimDX.Windows;
 using Xunit;
 using Zallelin;
 using Zallelin.Demo.Phage;
@@ -17,7 +18,7 @@ namespace Phage.Tests
 		private static Engine StartEngine()
 		{
 			var engine = new Engine();
-			engine.Init(new ZallelinRenderForm(), new PresentParameters { BackBufferWidth = 64, BackBufferHeight = 48, Windowed = true });
+			engine.Init(new RenderForm(), new PresentParameters { BackBufferWidth = 64, BackBufferHeight = 48, Windowed = true });
 			return engine;
 		}
 

@@ -23,7 +23,7 @@ namespace Zallelin.Demo.Phage
         {
         }
 
-        public ZallelinRenderForm MainForm { get; set; }
+        public RenderForm MainForm { get; set; }
         public Engine Engine { get; set; }
         public bool useFullScreen = true;
         public bool useSketch = true;
@@ -95,7 +95,7 @@ namespace Zallelin.Demo.Phage
         public void Run()
         {
             System.Windows.Forms.MessageBox.Show("Run Phage by Zallelin - Party version (1024x768)");
-            MainForm = new ZallelinRenderForm
+            MainForm = new RenderForm
                         {
                             Text = "Phage by ZALLELIN"
                         };

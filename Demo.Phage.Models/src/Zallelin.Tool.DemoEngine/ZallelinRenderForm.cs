@@ -1,8 +1,0 @@
-using System.Windows.Forms;
-
-namespace Zallelin.Tool.DemoEngine
-{
-    public class ZallelinRenderForm : Form
-    {
-    }
-}
