@@ -12,7 +12,7 @@ namespace Zallelin.Models.PhageBricks
         public Vector3 Normal;
         public int Color;
 
-        #region IVertexType Members
+        #region IVertex Members
 
         public VertexDeclaration CreateVertexDeclaration(Device device, short streamID)
         {

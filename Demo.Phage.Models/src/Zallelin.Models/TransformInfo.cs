@@ -14,20 +14,20 @@ namespace Zallelin.Models
         private int _framesToShow;
         private int _framesToUnload;
 
-        private string _bitmapInfo;
+        private string _bitmapPath;
 
         public TransformInfo(int complete, int show, int unload, string bmp)
         {
             _framesToComplete = complete;
             _framesToShow = show;
             _framesToUnload = unload;
-            _bitmapInfo = bmp;
+            _bitmapPath = bmp;
             InitParticles();
         }
 
         private void InitParticles()
         {
-            Bitmap image = new Bitmap(_bitmapInfo);
+            Bitmap image = new Bitmap(_bitmapPath);
 
             int cols = image.Width;
             int rows = image.Height;
@@ -97,7 +97,7 @@ namespace Zallelin.Models
         {
             get
             {
-                return _bitmapInfo;
+                return _bitmapPath;
             }
         }
     }

@@ -17,7 +17,7 @@ namespace Zallelin.Demo.Phage
 {
 	public partial class Demo
 	{
-		private void Main0()
+		private void RenderFrame()
 		{
 		    GC.Collect();
 

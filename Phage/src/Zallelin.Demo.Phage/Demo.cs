@@ -228,7 +228,7 @@ namespace Zallelin.Demo.Phage
                     life2.WriteDataToVertexBuffer(Engine.Device);
                     life2.Matrix = Matrix.Translation(0, life.Depth + catwalk.Depth + tunnel.Depth + catwalk2.Depth, 0);
 
-                    MessagePump.Run(MainForm, Main0);
+                    MessagePump.Run(MainForm, RenderFrame);
                 }
             }
         }

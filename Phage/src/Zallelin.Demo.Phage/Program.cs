@@ -16,9 +16,9 @@ using Scalar = Zallelin.Effect.Conway.Scalar;
 namespace Zallelin.Demo.Phage {
 	static class Program {
 		[STAThread] static void Main(params string[] args) {
-			Demo paradigm = new Demo();
+			Demo demo = new Demo();
 			
-			paradigm.Run();
+			demo.Run();
 		}
 		
 		#region gaussian helpers

@@ -146,10 +146,10 @@ namespace Zallelin.Effect.Conway
 		}
 		
 		static private Point Mod(Point p) {
-			Point packup = new Point();
-			packup.X = (p.X + WIDTH) % WIDTH;
-			packup.Y = (p.Y + HEIGHT) % HEIGHT;
-			return packup;
+			Point wrapped = new Point();
+			wrapped.X = (p.X + WIDTH) % WIDTH;
+			wrapped.Y = (p.Y + HEIGHT) % HEIGHT;
+			return wrapped;
 		}
 
 		//endregion
