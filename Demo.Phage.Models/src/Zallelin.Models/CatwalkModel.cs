@@ -26,7 +26,6 @@ namespace Zallelin.Models
 
         private void Init()
         {
-            Random r = new Random(1415926535);
             var tmp = new List<Vertex>();
             float width = this.Width, depth = this.Depth;
             for (float i = 0; i < depth; i++)

@@ -36,8 +36,8 @@ namespace Zallelin.Models
                 for (int col = 0; col < cols; col++)
                 {
                     Color c = image.GetPixel(col, rows - row - 1);
-                    float x = ((float)col / (float)cols);
-                    float y = ((float)row / (float)rows);
+                    float x = (float)col / cols;
+                    float y = (float)row / rows;
 
                     x = (x * 2 - 1);
                     y = (y * 2 - 1);

@@ -14,11 +14,10 @@ namespace Zallelin.Models
 
         public TunnelModel(params Color[] colors)
         {
-            Random r = new Random(1415926535);
             var tmp = new List<Vertex>();
             float depth = Depth;
 
-            float step = 0.03f; int offset = 0;
+            float step = 0.03f;
             float angle = 0, anglestep = 0.12f;
             for (float y = 0; y < depth; )
             {
@@ -39,8 +38,8 @@ namespace Zallelin.Models
                 float s1 = (float)Math.Cos(angle1);
                 float t1 = (float)Math.Sin(angle1);
 
-                Vector3 pos1 = MainCurve(y) + new Vector3((float)Width * s, 0, (float)Width * t);
-                Vector3 pos2 = MainCurve(y1) + new Vector3((float)Width * s1, 0, (float)Width * t1);
+                Vector3 pos1 = MainCurve(y) + new Vector3(Width * s, 0, Width * t);
+                Vector3 pos2 = MainCurve(y1) + new Vector3(Width * s1, 0, Width * t1);
 
                 dif = pos2 - pos1;
                 Vector3 dir1 = -new Vector3(s, 0, t);
@@ -63,7 +62,6 @@ namespace Zallelin.Models
                 seg.CalculateNormals();
                 tmp.AddRange(seg.Vertices);
                 y += step;
-                offset++;
                 angle += anglestep;
 
             }

@@ -37,7 +37,7 @@ namespace Zallelin.Demo.Phage
 
 			{
 				float l = Scalar.Clamp((float)t.Lerp, 0, 1);
-				float theta = (float)(Math.PI * 2) * l;
+				float theta = ZallelinMath.Tau * l;
 
 				l = (float)Math.Sin(0.5 * theta);
 
@@ -83,7 +83,7 @@ namespace Zallelin.Demo.Phage
 					Vector3 at = tunnel.MainCurve(airNow + 5);
 
 					float roll = (float)(2 * Math.Sin(Math.PI * 8 * lerp));
-				    roll %= (float)(Math.PI*2);
+				    roll %= ZallelinMath.Tau;
 
 					return new Camera
 					{
@@ -101,7 +101,7 @@ namespace Zallelin.Demo.Phage
 					float c0posNow = c0pos + ZallelinMath.Lerp(0, c0dist, lerp);
 
 					float angle = (float)(Math.PI * 10 * lerp);
-				    angle %= (float)(Math.PI*2);
+				    angle %= ZallelinMath.Tau;
 					return new Camera
 					{
 						Pos = new Vector3(0, c0posNow, 1),
@@ -137,7 +137,7 @@ namespace Zallelin.Demo.Phage
 				}
 				else if (t2.Lerp < 1)
 				{
-					c = tw1(((float)t2.Lerp));
+					c = tw1((float)t2.Lerp);
 					c.Pitch += tunnelPulse;
 
 				}
@@ -180,10 +180,6 @@ namespace Zallelin.Demo.Phage
 			device.Clear(ClearFlags.Target | ClearFlags.ZBuffer, Color.White, 1.0f, 0);
 
 			Engine.Instance.MainProjectionMatrix = Matrix.PerspectiveFovRH((float)Math.PI / 4, aspect, .1f + 0.9f, 100f);
-
-			var up = Vector3.TransformNormal(Vector3.UnitY, Engine.Instance.MainViewMatrix);
-			up.Z = 0;
-			up.Normalize();
 
 		    float xPos = -0.2f;
 		    float yPos = -0.2f;
@@ -328,8 +324,6 @@ namespace Zallelin.Demo.Phage
 						device.VertexShader = particleShader;
 
 						float z = c.Y + 50;
-						float p = sun.Matrix.M42;
-						float s = Math.Abs(p - z);
 
 						sun.Matrix = Matrix.Scaling(80, 1, 5) * Matrix.Translation(0, z, 0);
 						Matrix mm = sun.Matrix;

@@ -141,7 +141,7 @@ namespace Zallelin.Demo.Phage
 
                     grayFill = Engine.LoadAndCompileResourcePixelShader(Engine.Device, typeof(Program).Assembly, "gray.hlsl", "ps_main");
 
-                    lifeTable = new Texture(Engine.Device, 64, 64, 1, Usage.RenderTarget, Format.A32B32G32R32F, Pool.Default);
+                    lifeTable = new Texture(Engine.Device, Life.WIDTH, Life.HEIGHT, 1, Usage.RenderTarget, Format.A32B32G32R32F, Pool.Default);
 
                     hblur = Engine.LoadAndCompileResourcePixelShader(Engine.Device, typeof(Program).Assembly, "ps.hlsl", "hblur");
                     vblur = Engine.LoadAndCompileResourcePixelShader(Engine.Device, typeof(Program).Assembly, "ps.hlsl", "vblur");

@@ -28,15 +28,11 @@ namespace Zallelin.Demo.Phage {
 				.Select(x=>bas * (float)Math.Exp(-x*x/(2*variance))).ToArray();
 			var sum = gaus.Sum();
 			gaus = gaus.Select(y=>y/sum).ToArray();
-			foreach(var y in gaus) {
-			}
 			return gaus;
 		}
 		private static float[] GaussOffset(float width, int tapCount) {
 			var gaos = Enumerable.Range(-tapCount/2, tapCount)
 				.Select(x=> x/width).ToArray();
-			foreach (var y in gaos) {
-			}
 			return gaos;
 		}
 		#endregion

@@ -64,7 +64,7 @@ namespace Zallelin.Effect.Conway
 		public float Lerp {
 			get {
 				float f = TickCounter % TICKS_PER_GENERATION;
-				f /= (float)TICKS_PER_GENERATION;
+				f /= TICKS_PER_GENERATION;
 				return f;
 			}
 		}
